@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using Ixvera.Proglibs.Ipc2;
+using Ixvera.Proglibs.Dus;
+
+namespace Ixvera.IFace.Scani
+{
+    class ScanDeviceProxy : IScanDevice, IProxy
+    {
+        private bool mDisposed;
+        private ConnectionHandler mConnectionHandler;
+        private readonly IInterfaceBrokers mBrokers;
+        private int mReferenceCount = 1;
+        private byte mModuleId;
+
+        internal ScanDeviceProxy(int stubId, ConnectionHandler connectionHandler, IInterfaceBrokers brokers)
+        {
+            StubId = stubId;
+            mConnectionHandler = connectionHandler;
+            mBrokers = brokers;
+            mModuleId = mConnectionHandler.GetModuleId("scani");
+        }
+
+        /// <summary>
+        /// Exceptions are dropped since a finalizer must not throw.
+        /// </summary>
+        ~ScanDeviceProxy()
+        {
+            try
+            {
+                if (!mDisposed)
+                {
+                    ReleaseReferences();
+                }
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Marks disposed first so the finalizer does not release again after an explicit call.
+        /// </summary>
+        public void ReleaseReferences()
+        {
+            mDisposed = true;
+            if (mConnectionHandler.IsConnected)
+            {
+                // The 9-byte header plus a 4-byte count.
+                ByteStream __toSend = mConnectionHandler.Allocate(13);
+                IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
+                ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
+                IntMarshaller.Encode(__toSend.Writer,
+                                     (int)FunctionID.SCANDEVICE__REMOVE_REF,
+                                     mConnectionHandler);
+                IntMarshaller.Encode(__toSend.Writer, mReferenceCount, mConnectionHandler);
+
+                var __reply = mConnectionHandler.Send(__toSend, true);
+                mConnectionHandler.Free(__reply);
+            }
+            mConnectionHandler.RemoveProxy(StubId);
+        }
+
+        public void IncreaseReferenceCount()
+        {
+            lock (this)
+            {
+                ++mReferenceCount;
+            }
+        }
+
+        public int StubId { get; }
+
+        public void UnregisterClient()
+        {
+            int length = 9;
+
+            ByteStream __toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(__toSend.Writer,
+                                 (int)FunctionID.SCANDEVICE_UNREGISTER_CLIENT,
+                                 mConnectionHandler);
+
+            var __reply = mConnectionHandler.Send(__toSend, true);
+            mConnectionHandler.Free(__reply);
+            // Stops the proxy from being finalized, and its stub released, while the call is still
+            // running.
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Nine header bytes plus whatever the settings need.
+        /// </summary>
+        public void StartScan( /* @non_null */ ScanSettings settings)
+        {
+            int length = 9;
+            length += ScanSettingsMarshaller.SizeOf(settings);
+
+            ByteStream __toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(__toSend.Writer,
+                                 (int)FunctionID.SCANDEVICE_START_SCAN,
+                                 mConnectionHandler);
+
+            ScanSettingsMarshaller.Encode(__toSend.Writer, settings, mConnectionHandler, mBrokers);
+
+            var __reply = mConnectionHandler.Send(__toSend, true);
+            mConnectionHandler.Free(__reply);
+            GC.KeepAlive(this);
+        }
+
+        public void SuspendScan()
+        {
+            int length = 9;
+
+            ByteStream __toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(__toSend.Writer,
+                                 (int)FunctionID.SCANDEVICE_SUSPEND_SCAN,
+                                 mConnectionHandler);
+
+            var __reply = mConnectionHandler.Send(__toSend, true);
+            mConnectionHandler.Free(__reply);
+            GC.KeepAlive(this);
+        }
+
+        public void ResumeScan()
+        {
+            int length = 9;
+
+            ByteStream __toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(__toSend.Writer,
+                                 (int)FunctionID.SCANDEVICE_RESUME_SCAN,
+                                 mConnectionHandler);
+
+            var __reply = mConnectionHandler.Send(__toSend, true);
+            mConnectionHandler.Free(__reply);
+            GC.KeepAlive(this);
+        }
+
+        public void AbortScan()
+        {
+            int length = 9;
+
+            ByteStream __toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(__toSend.Writer,
+                                 (int)FunctionID.SCANDEVICE_ABORT_SCAN,
+                                 mConnectionHandler);
+
+            var __reply = mConnectionHandler.Send(__toSend, true);
+            mConnectionHandler.Free(__reply);
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// Settings are written before the instructions; the stub reads them back in that order.
+        /// </summary>
+        public void ProcessBitmaps(
+            /* @non_null */ ScanSettings settings,
+            /* @non_null */ List<ProcessInstruction> processInstructions)
+        {
+            int length = 9;
+            length += ScanSettingsMarshaller.SizeOf(settings);
+            length += ProcessInstructionsMarshaller.SizeOf(processInstructions);
+
+            ByteStream __toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(__toSend.Writer,
+                                 (int)FunctionID.SCANDEVICE_PROCESS_BITMAPS,
+                                 mConnectionHandler);
+
+            ScanSettingsMarshaller.Encode(__toSend.Writer, settings, mConnectionHandler, mBrokers);
+            ProcessInstructionsMarshaller.Encode(__toSend.Writer,
+                                                 processInstructions,
+                                                 mConnectionHandler,
+                                                 mBrokers);
+
+            var __reply = mConnectionHandler.Send(__toSend, true);
+            mConnectionHandler.Free(__reply);
+            GC.KeepAlive(this);
+        }
+
+        // End of class ScanDeviceProxy
+    }
+}
