@@ -4,6 +4,14 @@ using System.IO;
 namespace Ixvera.IFace.Scani
 {
     /// <summary>
+    /// Entry point where a client registers and receives its scan device.
+    /// </summary>
+    public interface IScanServer
+    {
+        IScanDevice RegisterClient(IScanDeviceClient client);
+    }
+
+    /// <summary>
     /// Entry point for both sides: a server registers an IScanServer, a client connects to one and
     /// gets a proxy back.
     /// </summary>
@@ -76,6 +84,7 @@ namespace Ixvera.IFace.Scani
         /* @non_null */
         public static IScanServer ConnectUsingBrokers(string host, IInterfaceBrokers brokers)
         {
+            sInstance.SetProtocolChksum("F64C7E0EE884114B8D5C1F8432A33F32");
             // A null host is what the host-less overloads pass.
             var ch = sInstance.ConnectImpl("SCANI", host, new List<string> {"scani"});
 

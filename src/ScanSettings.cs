@@ -179,7 +179,7 @@ namespace Ixvera.IFace.Scani
     {
       int hash = 0;
       // Members are combined with XOR, so two fields holding the same hash cancel each other out;
-      // this is acceptable only because equal objects still hash equally for most members.
+      // this is acceptable only because equal objects still hash equally.
       hash ^= Source.GetHashCode();
       hash ^= BitmapType.GetHashCode();
 
@@ -208,9 +208,11 @@ namespace Ixvera.IFace.Scani
 
       if (SourceSettings != null)
       {
-        // This uses the list's reference hash, not its contents, so two equal ScanSettings with
-        // distinct but element-wise equal lists can produce different hashes.
-        hash ^= SourceSettings.GetHashCode();
+        // Hashed by its elements in order, so equal lists hash alike.
+        foreach (var elem in SourceSettings)
+        {
+          hash = (hash * 31) ^ (elem?.GetHashCode() ?? 0);
+        }
       }
       hash ^= ExposureMode.GetHashCode();
       hash ^= ExposureLight.GetHashCode();

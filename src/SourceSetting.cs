@@ -137,22 +137,33 @@ namespace Ixvera.IFace.Scani
 
       if (FrontSideRegions != null)
       {
-        // These are reference hashes of the lists, so two equal SourceSettings with separate lists
-        // can hash differently.
-        hash ^= FrontSideRegions.GetHashCode();
+        // The lists are hashed by their elements in order, so equal lists hash alike.
+        foreach (var elem in FrontSideRegions)
+        {
+          hash = (hash * 31) ^ (elem?.GetHashCode() ?? 0);
+        }
       }
       if (BackSideRegions != null)
       {
-        hash ^= BackSideRegions.GetHashCode();
+        foreach (var elem in BackSideRegions)
+        {
+          hash = (hash * 31) ^ (elem?.GetHashCode() ?? 0);
+        }
       }
 
       if (FrontSideBitmapOperations != null)
       {
-        hash ^= FrontSideBitmapOperations.GetHashCode();
+        foreach (var elem in FrontSideBitmapOperations)
+        {
+          hash = (hash * 31) ^ (elem?.GetHashCode() ?? 0);
+        }
       }
       if (BackSideBitmapOperations != null)
       {
-        hash ^= BackSideBitmapOperations.GetHashCode();
+        foreach (var elem in BackSideBitmapOperations)
+        {
+          hash = (hash * 31) ^ (elem?.GetHashCode() ?? 0);
+        }
       }
       return hash;
     }

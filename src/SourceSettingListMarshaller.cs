@@ -7,7 +7,7 @@ namespace Ixvera.IFace.Scani
     /// <summary>
     /// Format: a 4-byte count followed by each SourceSetting in order.
     /// </summary>
-    public static class SourceSettingsMarshaller
+    public static class SourceSettingListMarshaller
     {
         public static int SizeOf(List<SourceSetting> value)
         {
