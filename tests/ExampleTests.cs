@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Linq;
 using Ixvera.IFace.Scani.Example;
@@ -19,7 +20,7 @@ namespace Ixvera.IFace.Scani.Tests
 
         private static string[] Calls(string output)
         {
-            return output.Split('\n', System.StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split('(')[0]).ToArray();
+            return output.Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split('(')[0]).ToArray();
         }
 
         [Fact]
