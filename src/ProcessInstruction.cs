@@ -16,15 +16,15 @@ public class ProcessInstruction
 
     public ProcessInstruction(ProcessInstruction orig)
     {
-        Bitmap obj0 = orig.Bitmap;
+        Bitmap bitmap = orig.Bitmap;
         // Each member is deep-copied through its copy constructor, and a null member stays null.
-        this.Bitmap = (obj0 == null) ? null : new Bitmap(obj0);
-        PageSize obj1 = orig.PageSize;
-        this.PageSize = (obj1 == null) ? null : new PageSize(obj1);
-        RegionOfInterest obj2 = orig.RegionOfInterest;
-        this.RegionOfInterest = (obj2 == null) ? null : new RegionOfInterest(obj2);
-        BitmapOperations obj3 = orig.BitmapOperations;
-        this.BitmapOperations = (obj3 == null) ? null : new BitmapOperations(obj3);
+        this.Bitmap = (bitmap == null) ? null : new Bitmap(bitmap);
+        PageSize pageSize = orig.PageSize;
+        this.PageSize = (pageSize == null) ? null : new PageSize(pageSize);
+        RegionOfInterest regionOfInterest = orig.RegionOfInterest;
+        this.RegionOfInterest = (regionOfInterest == null) ? null : new RegionOfInterest(regionOfInterest);
+        BitmapOperations bitmapOperations = orig.BitmapOperations;
+        this.BitmapOperations = (bitmapOperations == null) ? null : new BitmapOperations(bitmapOperations);
     }
 
     /// <summary>

@@ -25,19 +25,19 @@ namespace Ixvera.IFace.Scani
 
         public static void Encode(BinaryWriter toSend, ProcessInstruction item, ConnectionHandler ch, IInterfaceBrokers brokers)
         {
-            Bitmap obj0 = item.Bitmap;
+            Bitmap bitmap = item.Bitmap;
             // No member may be null, since the format has no way to mark one as missing.
-            Dus.Assert(obj0 != null, "Marshalling error: Non-optional element 'item.Bitmap' in struct 'ProcessInstruction' is null!");
-            BitmapMarshaller.Encode(toSend, obj0, ch, brokers);
-            PageSize obj1 = item.PageSize;
-            Dus.Assert(obj1 != null, "Marshalling error: Non-optional element 'item.PageSize' in struct 'ProcessInstruction' is null!");
-            PageSizeMarshaller.Encode(toSend, obj1, ch, brokers);
-            RegionOfInterest obj2 = item.RegionOfInterest;
-            Dus.Assert(obj2 != null, "Marshalling error: Non-optional element 'item.RegionOfInterest' in struct 'ProcessInstruction' is null!");
-            RegionOfInterestMarshaller.Encode(toSend, obj2, ch, brokers);
-            BitmapOperations obj3 = item.BitmapOperations;
-            Dus.Assert(obj3 != null, "Marshalling error: Non-optional element 'item.BitmapOperations' in struct 'ProcessInstruction' is null!");
-            BitmapOperationsMarshaller.Encode(toSend, obj3, ch, brokers);
+            Dus.Assert(bitmap != null, "Marshalling error: Non-optional element 'item.Bitmap' in struct 'ProcessInstruction' is null!");
+            BitmapMarshaller.Encode(toSend, bitmap, ch, brokers);
+            PageSize pageSize = item.PageSize;
+            Dus.Assert(pageSize != null, "Marshalling error: Non-optional element 'item.PageSize' in struct 'ProcessInstruction' is null!");
+            PageSizeMarshaller.Encode(toSend, pageSize, ch, brokers);
+            RegionOfInterest regionOfInterest = item.RegionOfInterest;
+            Dus.Assert(regionOfInterest != null, "Marshalling error: Non-optional element 'item.RegionOfInterest' in struct 'ProcessInstruction' is null!");
+            RegionOfInterestMarshaller.Encode(toSend, regionOfInterest, ch, brokers);
+            BitmapOperations bitmapOperations = item.BitmapOperations;
+            Dus.Assert(bitmapOperations != null, "Marshalling error: Non-optional element 'item.BitmapOperations' in struct 'ProcessInstruction' is null!");
+            BitmapOperationsMarshaller.Encode(toSend, bitmapOperations, ch, brokers);
         }
 
         public static ProcessInstruction Decode(BinaryReader data, ConnectionHandler ch, IInterfaceBrokers brokers)
