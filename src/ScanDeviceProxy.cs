@@ -47,16 +47,16 @@ namespace Ixvera.IFace.Scani
             if (mConnectionHandler.IsConnected)
             {
                 // The 9-byte header plus a 4-byte count.
-                ByteStream __toSend = mConnectionHandler.Allocate(13);
-                IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
-                ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(__toSend.Writer,
+                ByteStream toSend = mConnectionHandler.Allocate(13);
+                IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+                ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+                IntMarshaller.Encode(toSend.Writer,
                                      (int)FunctionID.SCANDEVICE__REMOVE_REF,
                                      mConnectionHandler);
-                IntMarshaller.Encode(__toSend.Writer, mReferenceCount, mConnectionHandler);
+                IntMarshaller.Encode(toSend.Writer, mReferenceCount, mConnectionHandler);
 
-                var __reply = mConnectionHandler.Send(__toSend, true);
-                mConnectionHandler.Free(__reply);
+                var reply = mConnectionHandler.Send(toSend, true);
+                mConnectionHandler.Free(reply);
             }
             mConnectionHandler.RemoveProxy(StubId);
         }
@@ -75,15 +75,15 @@ namespace Ixvera.IFace.Scani
         {
             int length = 9;
 
-            ByteStream __toSend = mConnectionHandler.Allocate(length);
-            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
-            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(__toSend.Writer,
+            ByteStream toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(toSend.Writer,
                                  (int)FunctionID.SCANDEVICE_UNREGISTER_CLIENT,
                                  mConnectionHandler);
 
-            var __reply = mConnectionHandler.Send(__toSend, true);
-            mConnectionHandler.Free(__reply);
+            var reply = mConnectionHandler.Send(toSend, true);
+            mConnectionHandler.Free(reply);
             // Stops the proxy from being finalized, and its stub released, while the call is still
             // running.
             GC.KeepAlive(this);
@@ -97,17 +97,17 @@ namespace Ixvera.IFace.Scani
             int length = 9;
             length += ScanSettingsMarshaller.SizeOf(settings);
 
-            ByteStream __toSend = mConnectionHandler.Allocate(length);
-            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
-            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(__toSend.Writer,
+            ByteStream toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(toSend.Writer,
                                  (int)FunctionID.SCANDEVICE_START_SCAN,
                                  mConnectionHandler);
 
-            ScanSettingsMarshaller.Encode(__toSend.Writer, settings, mConnectionHandler, mBrokers);
+            ScanSettingsMarshaller.Encode(toSend.Writer, settings, mConnectionHandler, mBrokers);
 
-            var __reply = mConnectionHandler.Send(__toSend, true);
-            mConnectionHandler.Free(__reply);
+            var reply = mConnectionHandler.Send(toSend, true);
+            mConnectionHandler.Free(reply);
             GC.KeepAlive(this);
         }
 
@@ -115,15 +115,15 @@ namespace Ixvera.IFace.Scani
         {
             int length = 9;
 
-            ByteStream __toSend = mConnectionHandler.Allocate(length);
-            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
-            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(__toSend.Writer,
+            ByteStream toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(toSend.Writer,
                                  (int)FunctionID.SCANDEVICE_SUSPEND_SCAN,
                                  mConnectionHandler);
 
-            var __reply = mConnectionHandler.Send(__toSend, true);
-            mConnectionHandler.Free(__reply);
+            var reply = mConnectionHandler.Send(toSend, true);
+            mConnectionHandler.Free(reply);
             GC.KeepAlive(this);
         }
 
@@ -131,15 +131,15 @@ namespace Ixvera.IFace.Scani
         {
             int length = 9;
 
-            ByteStream __toSend = mConnectionHandler.Allocate(length);
-            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
-            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(__toSend.Writer,
+            ByteStream toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(toSend.Writer,
                                  (int)FunctionID.SCANDEVICE_RESUME_SCAN,
                                  mConnectionHandler);
 
-            var __reply = mConnectionHandler.Send(__toSend, true);
-            mConnectionHandler.Free(__reply);
+            var reply = mConnectionHandler.Send(toSend, true);
+            mConnectionHandler.Free(reply);
             GC.KeepAlive(this);
         }
 
@@ -147,15 +147,15 @@ namespace Ixvera.IFace.Scani
         {
             int length = 9;
 
-            ByteStream __toSend = mConnectionHandler.Allocate(length);
-            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
-            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(__toSend.Writer,
+            ByteStream toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(toSend.Writer,
                                  (int)FunctionID.SCANDEVICE_ABORT_SCAN,
                                  mConnectionHandler);
 
-            var __reply = mConnectionHandler.Send(__toSend, true);
-            mConnectionHandler.Free(__reply);
+            var reply = mConnectionHandler.Send(toSend, true);
+            mConnectionHandler.Free(reply);
             GC.KeepAlive(this);
         }
 
@@ -170,21 +170,21 @@ namespace Ixvera.IFace.Scani
             length += ScanSettingsMarshaller.SizeOf(settings);
             length += ProcessInstructionsMarshaller.SizeOf(processInstructions);
 
-            ByteStream __toSend = mConnectionHandler.Allocate(length);
-            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
-            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(__toSend.Writer,
+            ByteStream toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(toSend.Writer,
                                  (int)FunctionID.SCANDEVICE_PROCESS_BITMAPS,
                                  mConnectionHandler);
 
-            ScanSettingsMarshaller.Encode(__toSend.Writer, settings, mConnectionHandler, mBrokers);
-            ProcessInstructionsMarshaller.Encode(__toSend.Writer,
+            ScanSettingsMarshaller.Encode(toSend.Writer, settings, mConnectionHandler, mBrokers);
+            ProcessInstructionsMarshaller.Encode(toSend.Writer,
                                                  processInstructions,
                                                  mConnectionHandler,
                                                  mBrokers);
 
-            var __reply = mConnectionHandler.Send(__toSend, true);
-            mConnectionHandler.Free(__reply);
+            var reply = mConnectionHandler.Send(toSend, true);
+            mConnectionHandler.Free(reply);
             GC.KeepAlive(this);
         }
 

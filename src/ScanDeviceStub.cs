@@ -41,7 +41,7 @@ namespace Ixvera.IFace.Scani
 
         public ByteStream Receive(ByteStream data, ConnectionHandler ch)
         {
-            ByteStream __toSend = null;
+            ByteStream toSend = null;
 
             // Ignore module ID
             ByteMarshaller.Decode(data.Reader, ch);
@@ -57,7 +57,7 @@ namespace Ixvera.IFace.Scani
                     // zero.
                     DecreaseReferenceCountLocked(amount);
 
-                    __toSend = ch.Allocate(0);
+                    toSend = ch.Allocate(0);
                     ch.Free(data);
                 }
                     break;
@@ -71,7 +71,7 @@ namespace Ixvera.IFace.Scani
                     int length = 0;
 
                     // An empty reply still goes back so the blocking proxy call can return.
-                    __toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(length);
                 }
                     break;
                 case FunctionID.SCANDEVICE_START_SCAN:
@@ -85,7 +85,7 @@ namespace Ixvera.IFace.Scani
 
                     int length = 0;
 
-                    __toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(length);
                 }
                     break;
                 case FunctionID.SCANDEVICE_SUSPEND_SCAN:
@@ -96,7 +96,7 @@ namespace Ixvera.IFace.Scani
 
                     int length = 0;
 
-                    __toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(length);
                 }
                     break;
                 case FunctionID.SCANDEVICE_RESUME_SCAN:
@@ -107,7 +107,7 @@ namespace Ixvera.IFace.Scani
 
                     int length = 0;
 
-                    __toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(length);
                 }
                     break;
                 case FunctionID.SCANDEVICE_ABORT_SCAN:
@@ -118,7 +118,7 @@ namespace Ixvera.IFace.Scani
 
                     int length = 0;
 
-                    __toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(length);
                 }
                     break;
                 case FunctionID.SCANDEVICE_PROCESS_BITMAPS:
@@ -137,14 +137,14 @@ namespace Ixvera.IFace.Scani
 
                     int length = 0;
 
-                    __toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(length);
                 }
                     break;
                 default:
                     Dus.Fatal("Unsupported method: " + functionId);
                     break;
             }
-            return __toSend;
+            return toSend;
         }
 
         public void IncreaseReferenceCount()

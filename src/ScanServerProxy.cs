@@ -47,16 +47,16 @@ namespace Ixvera.IFace.Scani
             if (mConnectionHandler.IsConnected)
             {
                 // Thirteen bytes: the 9-byte header plus the 4-byte count.
-                ByteStream __toSend = mConnectionHandler.Allocate(13);
-                IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
-                ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
-                IntMarshaller.Encode(__toSend.Writer,
+                ByteStream toSend = mConnectionHandler.Allocate(13);
+                IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+                ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+                IntMarshaller.Encode(toSend.Writer,
                                      (int)FunctionID.SCANSERVER__REMOVE_REF,
                                      mConnectionHandler);
-                IntMarshaller.Encode(__toSend.Writer, mReferenceCount, mConnectionHandler);
+                IntMarshaller.Encode(toSend.Writer, mReferenceCount, mConnectionHandler);
 
-                var __reply = mConnectionHandler.Send(__toSend, true);
-                mConnectionHandler.Free(__reply);
+                var reply = mConnectionHandler.Send(toSend, true);
+                mConnectionHandler.Free(reply);
             }
             mConnectionHandler.RemoveProxy(StubId);
         }
@@ -86,30 +86,30 @@ namespace Ixvera.IFace.Scani
             int length = 9;
             length += ScanDeviceClientMarshaller.SizeOf(client);
 
-            ByteStream __toSend = mConnectionHandler.Allocate(length);
-            IntMarshaller.Encode(__toSend.Writer, StubId, mConnectionHandler);
-            ByteMarshaller.Encode(__toSend.Writer, mModuleId, mConnectionHandler);
-            IntMarshaller.Encode(__toSend.Writer,
+            ByteStream toSend = mConnectionHandler.Allocate(length);
+            IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+            ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+            IntMarshaller.Encode(toSend.Writer,
                                  (int)FunctionID.SCANSERVER_REGISTER_CLIENT,
                                  mConnectionHandler);
 
-            ScanDeviceClientMarshaller.Encode(__toSend.Writer, client, mConnectionHandler, mBrokers);
+            ScanDeviceClientMarshaller.Encode(toSend.Writer, client, mConnectionHandler, mBrokers);
 
-            var __reply = mConnectionHandler.Send(__toSend, true);
+            var reply = mConnectionHandler.Send(toSend, true);
             // A null reply means the link dropped; a return value cannot be produced without it.
-            Dus.Assert(__reply != null,
+            Dus.Assert(reply != null,
                        "The connection was lost unexpectedly during method call but 'ScanServer.RegisterClient' has a return value or out params!");
 
-            IScanDevice __return = ScanDeviceMarshaller.Decode(__reply.Reader, mConnectionHandler, mBrokers);
+            IScanDevice scanDevice = ScanDeviceMarshaller.Decode(reply.Reader, mConnectionHandler, mBrokers);
 
-            mConnectionHandler.Free(__reply);
+            mConnectionHandler.Free(reply);
             // Keeps the client and this proxy from being finalized, and so released remotely,
             // before the reply is handled.
             GC.KeepAlive(client);
 
             GC.KeepAlive(this);
 
-            return __return;
+            return scanDevice;
         }
 
         // End of class ScanServerProxy

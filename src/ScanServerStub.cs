@@ -43,7 +43,7 @@ namespace Ixvera.IFace.Scani
 
         public ByteStream Receive(ByteStream data, ConnectionHandler ch)
         {
-            ByteStream __toSend = null;
+            ByteStream toSend = null;
 
             // Ignore module ID
             ByteMarshaller.Decode(data.Reader, ch);
@@ -60,11 +60,11 @@ namespace Ixvera.IFace.Scani
                     length += ScanServerMarshaller.SizeOf(Instance);
                     length += StringMarshaller.SizeOf(SERVER_VERSION);
 
-                    __toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(length);
                     ch.Free(data);
 
-                    ScanServerMarshaller.Encode(__toSend.Writer, Instance, ch, mBrokers);
-                    StringMarshaller.Encode(__toSend.Writer, SERVER_VERSION, ch);
+                    ScanServerMarshaller.Encode(toSend.Writer, Instance, ch, mBrokers);
+                    StringMarshaller.Encode(toSend.Writer, SERVER_VERSION, ch);
                 }
                     break;
                 case FunctionID.SCANSERVER__REMOVE_REF:
@@ -74,7 +74,7 @@ namespace Ixvera.IFace.Scani
                     // stub if the count reaches zero.
                     DecreaseReferenceCountLocked(amount);
 
-                    __toSend = ch.Allocate(0);
+                    toSend = ch.Allocate(0);
                     ch.Free(data);
                 }
                     break;
@@ -87,20 +87,20 @@ namespace Ixvera.IFace.Scani
                     // during a long call.
                     ch.Free(data);
 
-                    IScanDevice __return = Instance.RegisterClient(client);
+                    IScanDevice scanDevice = Instance.RegisterClient(client);
 
                     int length = 0;
-                    length += ScanDeviceMarshaller.SizeOf(__return);
+                    length += ScanDeviceMarshaller.SizeOf(scanDevice);
 
-                    __toSend = ch.Allocate(length);
-                    ScanDeviceMarshaller.Encode(__toSend.Writer, __return, ch, mBrokers);
+                    toSend = ch.Allocate(length);
+                    ScanDeviceMarshaller.Encode(toSend.Writer, scanDevice, ch, mBrokers);
                 }
                     break;
                 default:
                     Dus.Fatal("Unsupported method: " + functionId);
                     break;
             }
-            return __toSend;
+            return toSend;
         }
 
         public void IncreaseReferenceCount()

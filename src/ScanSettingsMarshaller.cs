@@ -44,31 +44,31 @@ namespace Ixvera.IFace.Scani
     {
       SourceMarshaller.Encode(toSend, item.Source, ch);
       BitmapTypeMarshaller.Encode(toSend, item.BitmapType, ch);
-      Resolution resolution__ = item.Resolution;
+      Resolution resolution = item.Resolution;
       // Resolution is required on the wire; a null here is rejected instead of being encoded as
       // absent.
-      Dus.Assert(resolution__ != null, "Marshalling error: Non-optional element 'item.Resolution' in struct 'ScanSettings' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_Win32\\interfaces\\InterMediates\\scani.ifcodegen\\generated\\cs2\\scani\\csharp2\\src\\ScanSettingsMarshaller.cs", 50, "Encode");
-      ResolutionMarshaller.Encode(toSend, resolution__, ch, brokers);
+      Dus.Assert(resolution != null, "Marshalling error: Non-optional element 'item.Resolution' in struct 'ScanSettings' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_Win32\\interfaces\\InterMediates\\scani.ifcodegen\\generated\\cs2\\scani\\csharp2\\src\\ScanSettingsMarshaller.cs", 50, "Encode");
+      ResolutionMarshaller.Encode(toSend, resolution, ch, brokers);
       IntMarshaller.Encode(toSend, item.Brightness, ch);
       IntMarshaller.Encode(toSend, item.Contrast, ch);
-      ColorBalance colorBalance__ = item.ColorBalance;
-      Dus.Assert(colorBalance__ != null, "Marshalling error: Non-optional element 'item.ColorBalance' in struct 'ScanSettings' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_Win32\\interfaces\\InterMediates\\scani.ifcodegen\\generated\\cs2\\scani\\csharp2\\src\\ScanSettingsMarshaller.cs", 55, "Encode");
-      ColorBalanceMarshaller.Encode(toSend, colorBalance__, ch, brokers);
+      ColorBalance colorBalance = item.ColorBalance;
+      Dus.Assert(colorBalance != null, "Marshalling error: Non-optional element 'item.ColorBalance' in struct 'ScanSettings' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_Win32\\interfaces\\InterMediates\\scani.ifcodegen\\generated\\cs2\\scani\\csharp2\\src\\ScanSettingsMarshaller.cs", 55, "Encode");
+      ColorBalanceMarshaller.Encode(toSend, colorBalance, ch, brokers);
       IntMarshaller.Encode(toSend, item.BackgroundSuppression, ch);
-      IccProfile? iccProfile__ = item.IccProfile;
+      IccProfile? iccProfile = item.IccProfile;
       // The presence flag is written with BinaryWriter as one byte, matching the 1 counted in
       // SizeOf and the ReadBoolean in Decode.
-      toSend.Write(iccProfile__.HasValue);
-      if (iccProfile__.HasValue)
+      toSend.Write(iccProfile.HasValue);
+      if (iccProfile.HasValue)
       {
-        IccProfileMarshaller.Encode(toSend, iccProfile__.Value, ch);
+        IccProfileMarshaller.Encode(toSend, iccProfile.Value, ch);
       }
       BoolMarshaller.Encode(toSend, item.Duplex, ch);
       BoolMarshaller.Encode(toSend, item.Tab, ch);
       BoolMarshaller.Encode(toSend, item.MixedFormat, ch);
-      List<SourceSetting> sourceSettings__ = item.SourceSettings;
-      Dus.Assert(sourceSettings__ != null, "Marshalling error: Non-optional element 'item.SourceSettings' in struct 'ScanSettings' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_Win32\\interfaces\\InterMediates\\scani.ifcodegen\\generated\\cs2\\scani\\csharp2\\src\\ScanSettingsMarshaller.cs", 68, "Encode");
-      SourceSettingListMarshaller.Encode(toSend, sourceSettings__, ch, brokers);
+      List<SourceSetting> sourceSettings = item.SourceSettings;
+      Dus.Assert(sourceSettings != null, "Marshalling error: Non-optional element 'item.SourceSettings' in struct 'ScanSettings' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_Win32\\interfaces\\InterMediates\\scani.ifcodegen\\generated\\cs2\\scani\\csharp2\\src\\ScanSettingsMarshaller.cs", 68, "Encode");
+      SourceSettingListMarshaller.Encode(toSend, sourceSettings, ch, brokers);
       ExposureModeMarshaller.Encode(toSend, item.ExposureMode, ch);
       IntMarshaller.Encode(toSend, item.ExposureLight, ch);
       IntMarshaller.Encode(toSend, item.ExposureDark, ch);

@@ -30,28 +30,28 @@ namespace Ixvera.IFace.Scani
     /// </summary>
     public static void Encode(System.IO.BinaryWriter toSend, SourceSetting item, ConnectionHandler ch, IInterfaceBrokers brokers)
     {
-      PageSize pageSize__ = item.PageSize;
-      Dus.Assert(pageSize__ != null, "Marshalling error: Non-optional element 'item.PageSize' in struct 'SourceSetting' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_Win32\\interfaces\\InterMediates\\scani.ifcodegen\\generated\\cs2\\scani\\csharp2\\src\\SourceSettingMarshaller.cs", 36, "Encode");
-      PageSizeMarshaller.Encode(toSend, pageSize__, ch, brokers);
-      List<RegionOfInterest> frontSideRegions__ = item.FrontSideRegions;
-      Dus.Assert(frontSideRegions__ != null, "Marshalling error: Non-optional element 'item.FrontSideRegions' in struct 'SourceSetting' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_Win32\\interfaces\\InterMediates\\scani.ifcodegen\\generated\\cs2\\scani\\csharp2\\src\\SourceSettingMarshaller.cs", 39, "Encode");
-      RegionOfInterestListMarshaller.Encode(toSend, frontSideRegions__, ch, brokers);
-      List<RegionOfInterest> backSideRegions__ = item.BackSideRegions;
+      PageSize pageSize = item.PageSize;
+      Dus.Assert(pageSize != null, "Marshalling error: Non-optional element 'item.PageSize' in struct 'SourceSetting' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_Win32\\interfaces\\InterMediates\\scani.ifcodegen\\generated\\cs2\\scani\\csharp2\\src\\SourceSettingMarshaller.cs", 36, "Encode");
+      PageSizeMarshaller.Encode(toSend, pageSize, ch, brokers);
+      List<RegionOfInterest> frontSideRegions = item.FrontSideRegions;
+      Dus.Assert(frontSideRegions != null, "Marshalling error: Non-optional element 'item.FrontSideRegions' in struct 'SourceSetting' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_Win32\\interfaces\\InterMediates\\scani.ifcodegen\\generated\\cs2\\scani\\csharp2\\src\\SourceSettingMarshaller.cs", 39, "Encode");
+      RegionOfInterestListMarshaller.Encode(toSend, frontSideRegions, ch, brokers);
+      List<RegionOfInterest> backSideRegions = item.BackSideRegions;
       // The flag distinguishes a missing list from an empty one, so the receiver can restore null
       // rather than an empty list.
-      toSend.Write(backSideRegions__ != null);
-      if (backSideRegions__ != null)
+      toSend.Write(backSideRegions != null);
+      if (backSideRegions != null)
       {
-        RegionOfInterestListMarshaller.Encode(toSend, backSideRegions__, ch, brokers);
+        RegionOfInterestListMarshaller.Encode(toSend, backSideRegions, ch, brokers);
       }
-      List<BitmapOperations> frontSideBitmapOperations__ = item.FrontSideBitmapOperations;
-      Dus.Assert(frontSideBitmapOperations__ != null, "Marshalling error: Non-optional element 'item.FrontSideBitmapOperations' in struct 'SourceSetting' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_Win32\\interfaces\\InterMediates\\scani.ifcodegen\\generated\\cs2\\scani\\csharp2\\src\\SourceSettingMarshaller.cs", 48, "Encode");
-      BitmapOperationsListMarshaller.Encode(toSend, frontSideBitmapOperations__, ch, brokers);
-      List<BitmapOperations> backSideBitmapOperations__ = item.BackSideBitmapOperations;
-      toSend.Write(backSideBitmapOperations__ != null);
-      if (backSideBitmapOperations__ != null)
+      List<BitmapOperations> frontSideBitmapOperations = item.FrontSideBitmapOperations;
+      Dus.Assert(frontSideBitmapOperations != null, "Marshalling error: Non-optional element 'item.FrontSideBitmapOperations' in struct 'SourceSetting' is null!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_Win32\\interfaces\\InterMediates\\scani.ifcodegen\\generated\\cs2\\scani\\csharp2\\src\\SourceSettingMarshaller.cs", 48, "Encode");
+      BitmapOperationsListMarshaller.Encode(toSend, frontSideBitmapOperations, ch, brokers);
+      List<BitmapOperations> backSideBitmapOperations = item.BackSideBitmapOperations;
+      toSend.Write(backSideBitmapOperations != null);
+      if (backSideBitmapOperations != null)
       {
-        BitmapOperationsListMarshaller.Encode(toSend, backSideBitmapOperations__, ch, brokers);
+        BitmapOperationsListMarshaller.Encode(toSend, backSideBitmapOperations, ch, brokers);
       }
     }
 
