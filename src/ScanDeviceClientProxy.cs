@@ -53,8 +53,7 @@ namespace Ixvera.IFace.Scani
             if (mConnectionHandler.IsConnected)
             {
                 // 13 bytes: the 9-byte header plus the int reference count.
-                int bufferLength = 13;
-                ByteStream toSend = mConnectionHandler.Allocate(bufferLength);
+                ByteStream toSend = mConnectionHandler.Allocate(13);
                 IntMarshaller.Encode(toSend.Writer, StubId,
                                      mConnectionHandler);
                 ByteMarshaller.Encode(toSend.Writer, mModuleId,
@@ -82,8 +81,7 @@ namespace Ixvera.IFace.Scani
         {
             // 9 bytes: StubId (int), module id (byte) and function id (int). The stub reads the
             // module id and function id in this same order.
-            int bufferLength = 9;
-            ByteStream toSend = mConnectionHandler.Allocate(bufferLength);
+            ByteStream toSend = mConnectionHandler.Allocate(9);
             IntMarshaller.Encode(toSend.Writer, StubId,
                                  mConnectionHandler);
             ByteMarshaller.Encode(toSend.Writer, mModuleId,
@@ -100,8 +98,7 @@ namespace Ixvera.IFace.Scani
         
         public void ScanSuspended()
         {
-            int bufferLength = 9;
-            ByteStream toSend = mConnectionHandler.Allocate(bufferLength);
+            ByteStream toSend = mConnectionHandler.Allocate(9);
             IntMarshaller.Encode(toSend.Writer, StubId,
                                  mConnectionHandler);
             ByteMarshaller.Encode(toSend.Writer, mModuleId,
@@ -116,8 +113,7 @@ namespace Ixvera.IFace.Scani
         
         public void ScanAborted()
         {
-            int bufferLength = 9;
-            ByteStream toSend = mConnectionHandler.Allocate(bufferLength);
+            ByteStream toSend = mConnectionHandler.Allocate(9);
             IntMarshaller.Encode(toSend.Writer, StubId,
                                  mConnectionHandler);
             ByteMarshaller.Encode(toSend.Writer, mModuleId,
@@ -165,8 +161,7 @@ namespace Ixvera.IFace.Scani
         
         public void ScanDeviceAvailable()
         {
-            int bufferLength = 9;
-            ByteStream toSend = mConnectionHandler.Allocate(bufferLength);
+            ByteStream toSend = mConnectionHandler.Allocate(9);
             IntMarshaller.Encode(toSend.Writer, StubId,
                                  mConnectionHandler);
             ByteMarshaller.Encode(toSend.Writer, mModuleId,
@@ -181,8 +176,7 @@ namespace Ixvera.IFace.Scani
         
         public void ScanDeviceUnavailable()
         {
-            int bufferLength = 9;
-            ByteStream toSend = mConnectionHandler.Allocate(bufferLength);
+            ByteStream toSend = mConnectionHandler.Allocate(9);
             IntMarshaller.Encode(toSend.Writer, StubId,
                                  mConnectionHandler);
             ByteMarshaller.Encode(toSend.Writer, mModuleId,

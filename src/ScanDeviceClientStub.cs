@@ -63,24 +63,21 @@ namespace Ixvera.IFace.Scani
                     // nothing more is read from it.
                     ch.Free(data);
                     Instance.ScanFinished();
-                    int bufferLength = 0;
-                    toSend = ch.Allocate(bufferLength);
+                    toSend = ch.Allocate(0);
                     break;
                 }
                 case FunctionID.SCANDEVICECLIENT_SCAN_SUSPENDED:
                 {
                     ch.Free(data);
                     Instance.ScanSuspended();
-                    int bufferLength = 0;
-                    toSend = ch.Allocate(bufferLength);
+                    toSend = ch.Allocate(0);
                     break;
                 }
                 case FunctionID.SCANDEVICECLIENT_SCAN_ABORTED:
                 {
                     ch.Free(data);
                     Instance.ScanAborted();
-                    int bufferLength = 0;
-                    toSend = ch.Allocate(bufferLength);
+                    toSend = ch.Allocate(0);
                     break;
                 }
                 case FunctionID.SCANDEVICECLIENT_BITMAP_READY:
@@ -94,24 +91,21 @@ namespace Ixvera.IFace.Scani
                     bool color = BoolMarshaller.Decode(data.Reader, ch);
                     ch.Free(data);
                     Instance.BitmapReady(bitmap, pageSize, sheetOffset, bitmapRegion, color);
-                    int bufferLength = 0;
-                    toSend = ch.Allocate(bufferLength);
+                    toSend = ch.Allocate(0);
                     break;
                 }
                 case FunctionID.SCANDEVICECLIENT_SCAN_DEVICE_AVAILABLE:
                 {
                     ch.Free(data);
                     Instance.ScanDeviceAvailable();
-                    int bufferLength = 0;
-                    toSend = ch.Allocate(bufferLength);
+                    toSend = ch.Allocate(0);
                     break;
                 }
                 case FunctionID.SCANDEVICECLIENT_SCAN_DEVICE_UNAVAILABLE:
                 {
                     ch.Free(data);
                     Instance.ScanDeviceUnavailable();
-                    int bufferLength = 0;
-                    toSend = ch.Allocate(bufferLength);
+                    toSend = ch.Allocate(0);
                     break;
                 }
                 default:

@@ -73,9 +73,7 @@ namespace Ixvera.IFace.Scani
 
         public void UnregisterClient()
         {
-            int length = 9;
-
-            ByteStream toSend = mConnectionHandler.Allocate(length);
+            ByteStream toSend = mConnectionHandler.Allocate(9);
             IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
             IntMarshaller.Encode(toSend.Writer,
@@ -113,9 +111,7 @@ namespace Ixvera.IFace.Scani
 
         public void SuspendScan()
         {
-            int length = 9;
-
-            ByteStream toSend = mConnectionHandler.Allocate(length);
+            ByteStream toSend = mConnectionHandler.Allocate(9);
             IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
             IntMarshaller.Encode(toSend.Writer,
@@ -129,9 +125,7 @@ namespace Ixvera.IFace.Scani
 
         public void ResumeScan()
         {
-            int length = 9;
-
-            ByteStream toSend = mConnectionHandler.Allocate(length);
+            ByteStream toSend = mConnectionHandler.Allocate(9);
             IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
             IntMarshaller.Encode(toSend.Writer,
@@ -145,9 +139,7 @@ namespace Ixvera.IFace.Scani
 
         public void AbortScan()
         {
-            int length = 9;
-
-            ByteStream toSend = mConnectionHandler.Allocate(length);
+            ByteStream toSend = mConnectionHandler.Allocate(9);
             IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
             ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
             IntMarshaller.Encode(toSend.Writer,

@@ -68,10 +68,8 @@ namespace Ixvera.IFace.Scani
 
                     Instance.UnregisterClient();
 
-                    int length = 0;
-
                     // An empty reply still goes back so the blocking proxy call can return.
-                    toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(0);
                 }
                     break;
                 case FunctionID.SCANDEVICE_START_SCAN:
@@ -83,9 +81,7 @@ namespace Ixvera.IFace.Scani
 
                     Instance.StartScan(settings);
 
-                    int length = 0;
-
-                    toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(0);
                 }
                     break;
                 case FunctionID.SCANDEVICE_SUSPEND_SCAN:
@@ -94,9 +90,7 @@ namespace Ixvera.IFace.Scani
 
                     Instance.SuspendScan();
 
-                    int length = 0;
-
-                    toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(0);
                 }
                     break;
                 case FunctionID.SCANDEVICE_RESUME_SCAN:
@@ -105,9 +99,7 @@ namespace Ixvera.IFace.Scani
 
                     Instance.ResumeScan();
 
-                    int length = 0;
-
-                    toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(0);
                 }
                     break;
                 case FunctionID.SCANDEVICE_ABORT_SCAN:
@@ -116,9 +108,7 @@ namespace Ixvera.IFace.Scani
 
                     Instance.AbortScan();
 
-                    int length = 0;
-
-                    toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(0);
                 }
                     break;
                 case FunctionID.SCANDEVICE_PROCESS_BITMAPS:
@@ -135,9 +125,7 @@ namespace Ixvera.IFace.Scani
 
                     Instance.ProcessBitmaps(settings, processInstructions);
 
-                    int length = 0;
-
-                    toSend = ch.Allocate(length);
+                    toSend = ch.Allocate(0);
                 }
                     break;
                 default:
