@@ -26,12 +26,10 @@ namespace Ixvera.IFace.Scani
         /// </summary>
         public static BitmapOperations Decode(BinaryReader data, ConnectionHandler ch, IInterfaceBrokers brokers)
         {
-            BitmapOperations retVal
-              = new BitmapOperations() {
+            return new BitmapOperations() {
                 Rotation = RotationMarshaller.Decode(data, ch),
                 Scale = IntMarshaller.Decode(data, ch),
                 };
-            return retVal;
         }
     }
 }

@@ -34,14 +34,12 @@ namespace Ixvera.IFace.Scani
         {
             // Object initializer members run in textual order, so the reads happen in the same
             // order the fields were written. Reordering these lines swaps fields on decode.
-            RegionOfInterest retVal
-              = new RegionOfInterest() {
+            return new RegionOfInterest() {
                 OffsetX = IntMarshaller.Decode(data, ch),
                 OffsetY = IntMarshaller.Decode(data, ch),
                 Width = IntMarshaller.Decode(data, ch),
                 Height = IntMarshaller.Decode(data, ch),
                 };
-            return retVal;
         }
     }
 }

@@ -153,8 +153,7 @@ namespace Ixvera.IFace.Scani
         SourceSettings = new List<SourceSetting>(orig.SourceSettings.Count);
         foreach (var val in orig.SourceSettings)
         {
-          var vCopy = new SourceSetting(val);
-          SourceSettings.Add(vCopy);
+          SourceSettings.Add(new SourceSetting(val));
         }
       }
       ExposureMode = orig.ExposureMode;

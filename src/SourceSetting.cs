@@ -82,8 +82,7 @@ namespace Ixvera.IFace.Scani
         {
           // Each region is cloned so the copy shares no RegionOfInterest instances with the
           // original.
-          var vCopy = new RegionOfInterest(val);
-          FrontSideRegions.Add(vCopy);
+          FrontSideRegions.Add(new RegionOfInterest(val));
         }
       }
       if (orig.BackSideRegions != null)
@@ -91,8 +90,7 @@ namespace Ixvera.IFace.Scani
         BackSideRegions = new List<RegionOfInterest>(orig.BackSideRegions.Count);
         foreach (var val in orig.BackSideRegions)
         {
-          var vCopy = new RegionOfInterest(val);
-          BackSideRegions.Add(vCopy);
+          BackSideRegions.Add(new RegionOfInterest(val));
         }
       }
       if (orig.FrontSideBitmapOperations != null)
@@ -100,8 +98,7 @@ namespace Ixvera.IFace.Scani
         FrontSideBitmapOperations = new List<BitmapOperations>(orig.FrontSideBitmapOperations.Count);
         foreach (var val in orig.FrontSideBitmapOperations)
         {
-          var vCopy = new BitmapOperations(val);
-          FrontSideBitmapOperations.Add(vCopy);
+          FrontSideBitmapOperations.Add(new BitmapOperations(val));
         }
       }
       if (orig.BackSideBitmapOperations != null)
@@ -109,8 +106,7 @@ namespace Ixvera.IFace.Scani
         BackSideBitmapOperations = new List<BitmapOperations>(orig.BackSideBitmapOperations.Count);
         foreach (var val in orig.BackSideBitmapOperations)
         {
-          var vCopy = new BitmapOperations(val);
-          BackSideBitmapOperations.Add(vCopy);
+          BackSideBitmapOperations.Add(new BitmapOperations(val));
         }
       }
     }
